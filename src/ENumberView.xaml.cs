@@ -2,7 +2,7 @@ using System;
 using System.Windows.Navigation;
 using ENumbers.WP7.Model;
 using Microsoft.Phone.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace ENumbers.WP7
 {

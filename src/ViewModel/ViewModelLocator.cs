@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight.Ioc;
 using ENumbers.WP7.Design;
 using ENumbers.WP7.Helpers;
 using ENumbers.WP7.Model;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace ENumbers.WP7.ViewModel
 {
