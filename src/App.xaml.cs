@@ -73,7 +73,7 @@ namespace ENumbers.WP7
         // This code will not execute when the application is deactivated
         private void Application_Closing(object sender, ClosingEventArgs e)
         {
-            // Cleanup is empty, so closing the app does nothing beyond the platform default.
+            // Cleans up the shared view model that the pages were bound to.
             ViewModelLocator.Cleanup();
         }
 

@@ -37,8 +37,18 @@ namespace ENumbers.WP7.ViewModel
             }
         }
 
+        /// <summary>
+        /// Cleans up the shared MainViewModel, when one was made, and drops it, so that a later
+        /// Main is a fresh one.
+        /// </summary>
         public static void Cleanup()
         {
+            if (SimpleIoc.Default.ContainsCreated<MainViewModel>())
+            {
+                var main = SimpleIoc.Default.GetInstance<MainViewModel>();
+                main.Cleanup();
+                SimpleIoc.Default.Unregister(main);
+            }
         }
     }
 }
