@@ -54,9 +54,13 @@ namespace System.Windows
             return Enumerable.Empty<FrameworkElement>();
         }
 
-        internal IEnumerable<FrameworkElement> Descendants()
+        /// <summary>
+        /// The element and all below it; shownOnly leaves out what is collapsed.
+        /// </summary>
+        internal IEnumerable<FrameworkElement> Descendants(bool shownOnly = false)
         {
-            return new[] { this }.Concat(LogicalChildren().SelectMany(c => c.Descendants()));
+            return shownOnly && Visibility == Visibility.Collapsed ? Enumerable.Empty<FrameworkElement>()
+                : new[] { this }.Concat(LogicalChildren().SelectMany(c => c.Descendants(shownOnly)));
         }
 
         /// <summary>
@@ -64,7 +68,7 @@ namespace System.Windows
         /// </summary>
         public IEnumerable<FrameworkElement> Shown()
         {
-            return Visibility == Visibility.Collapsed ? Enumerable.Empty<FrameworkElement>() : new[] { this }.Concat(LogicalChildren().SelectMany(c => c.Shown()));
+            return Descendants(true);
         }
 
         internal void SetBinding(PropertyInfo property, Binding binding)
