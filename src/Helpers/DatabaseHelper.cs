@@ -13,25 +13,27 @@ namespace ENumbers.WP7.Helpers
         /// </summary>
         public static void CopyDatabaseIfNotExists()
         {
-            IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication();
-            // An existing file is kept as is, so a newer bundled database will not replace it.
-            if (isoFile.FileExists("ENumbers.sdf"))
+            using (IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                return;
-            }
-
-            var resource = Application.GetResourceStream(new Uri("Database\\ENumbers.sdf", UriKind.Relative));
-
-            using (Stream resourceStream = resource.Stream)
-            {
-                using (var fileStream = isoFile.CreateFile("ENumbers.sdf"))
+                // An existing file is kept as is, so a newer bundled database will not replace it.
+                if (isoFile.FileExists("ENumbers.sdf"))
                 {
-                    var readBuffer = new byte[4096];
-                    int bytesRead;
-                    // Copies in 4096-byte chunks until Read returns 0 at the end of the stream.
-                    while ((bytesRead = resourceStream.Read(readBuffer, 0, readBuffer.Length)) > 0)
+                    return;
+                }
+
+                var resource = Application.GetResourceStream(new Uri("Database\\ENumbers.sdf", UriKind.Relative));
+
+                using (Stream resourceStream = resource.Stream)
+                {
+                    using (var fileStream = isoFile.CreateFile("ENumbers.sdf"))
                     {
-                        fileStream.Write(readBuffer, 0, bytesRead);
+                        var readBuffer = new byte[4096];
+                        int bytesRead;
+                        // Copies in 4096-byte chunks until Read returns 0 at the end of the stream.
+                        while ((bytesRead = resourceStream.Read(readBuffer, 0, readBuffer.Length)) > 0)
+                        {
+                            fileStream.Write(readBuffer, 0, bytesRead);
+                        }
                     }
                 }
             }
