@@ -267,10 +267,8 @@ namespace ENumbers.WP7.ViewModel
         /// </summary>
         private static int ToNumber(string eNumber)
         {
-            var nbr = eNumber.Where(ch => ch >= '0' && ch <= '9').ToArray();
-            var aa = new string(nbr);
-            var no = int.Parse(aa);
-            return no;
+            var digits = eNumber.Where(ch => ch >= '0' && ch <= '9').ToArray();
+            return int.Parse(new string(digits));
         }
     }
 }
