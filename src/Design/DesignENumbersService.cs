@@ -11,8 +11,7 @@ namespace ENumbers.WP7.Design
     {
         public IEnumerable<ENumber> GetAll()
         {
-            var numbers = new List<ENumber> { new ENumber { Mark = 1, BannedIn = "USA", Number = "459", Name = "Headhoc"} };
-            return numbers;
+            return new List<ENumber> { new ENumber { Mark = 1, BannedIn = "USA", Number = "459", Name = "Headhoc"} };
         }
 
         public ENumber GetById(int id)

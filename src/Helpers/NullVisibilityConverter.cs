@@ -12,8 +12,7 @@ namespace ENumbers.WP7.Helpers
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var result = value == null ? Visibility.Collapsed : Visibility.Visible;
-            return result;
+            return value == null ? Visibility.Collapsed : Visibility.Visible;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
